@@ -18,14 +18,14 @@ namespace Fennelia.Analytics.Internal
             
             // Only public instance fields become event parameters. Properties and private fields
             // are not sent.
-            var serializableProperties = eventObject.GetType()
+            var serializableFields = eventObject.GetType()
                 .GetFields(BindingFlags.Public | BindingFlags.Instance) 
-                .ToDictionary(prop => prop.Name, prop => prop.GetValue(eventObject));
+                .ToDictionary(field => field.Name, field => field.GetValue(eventObject));
             
             // Skip 'key' prop.
-            serializableProperties.Remove("key");
+            serializableFields.Remove("key");
             
-            AnalyticsService.Instance.CustomData(eventObject.key, serializableProperties);
+            AnalyticsService.Instance.CustomData(eventObject.key, serializableFields);
 
             if (instantly)
             {
