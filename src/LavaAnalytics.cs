@@ -154,7 +154,7 @@ namespace Fennelia.Analytics
         private int GetOrCalculateUserId()
         {
             // The value is at least 0 once computed, so -1 marks "not yet computed". It is worked
-            // out once per instance and then kept.
+            // out once per instance, once the user id is known, and then kept.
             if (_cachedUserId >= 0)
             {
                 return _cachedUserId;
@@ -166,10 +166,15 @@ namespace Fennelia.Analytics
             // which is below 50 at a share of 0.5.
             int currentDateOffset = (int)DateTime.Today.DayOfWeek;
 
-            // If services are not initialized yet, the id is empty and this stores only the day
-            // offset for the lifetime of the instance.
-            _cachedUserId = SimpleStringToInt(rawUserId) + currentDateOffset;
-            return _cachedUserId;
+            // If services are not initialized yet, the id is empty: the day offset alone is used
+            // for this call and not kept, so a later call uses the player's own id.
+            int userId = SimpleStringToInt(rawUserId) + currentDateOffset;
+            if (!string.IsNullOrEmpty(rawUserId))
+            {
+                _cachedUserId = userId;
+            }
+
+            return userId;
         }
     
         public static bool IsUserAllowedToSendEvents(int userId, float allowedPercentage)

@@ -84,6 +84,13 @@ namespace Fennelia.Analytics.Tests
 
             await UnityCloud.InitializeAsync();
             Assert.True(analytics.IsInitialized());
+
+            // The same instance now samples by the player's own number, not the day's alone.
+            int bucket = (LavaAnalytics.SimpleStringToInt(UnityAnalytics.UserId) + (int)DateTime.Today.DayOfWeek) % 100;
+            analytics.AllowedVitalPercentage = (bucket + 0.5f) / 100;
+            Assert.DoesNotContain("test_event", Capture(() => analytics.SendVitalEvent(new TestEvent())));
+            analytics.AllowedVitalPercentage = (bucket + 1.5f) / 100;
+            Assert.Contains("test_event", Capture(() => analytics.SendVitalEvent(new TestEvent())));
         }
 
         [Fact]
